@@ -335,12 +335,13 @@ public class GameManager : MonoBehaviour {
 	IEnumerator waitForChange() {
 		canSelect = false;
 		yield return new WaitForSeconds(1f);
+		// Unlocked before the change, so that a skip it starts in turn keeps the markers locked.
+		canSelect = true;
 		if (turn == 1) {
 			changeLineEnemy();
 		} else {
 			changeLine();
 		}
-		canSelect = true;
 	}
 
 	/// <summary>
