@@ -40,28 +40,27 @@ public static class Host {
 	// click X Y, hover X Y, wait S or key NAME; click, hover and key each end with one frame.
 	public static void Do(string command) {
 		string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		try {
-			if (words[0] == "click" || words[0] == "hover") {
-				s_mouse = new Vector3(Number(words[1]), Number(words[2]));
-				Frame(words[0] == "click");
-			} else if (words[0] == "wait") {
-				for (int i = (int)Math.Round(Number(words[1]) / FRAME); i > 0; i--) {
-					Frame(false);
-				}
-			} else if (words[0] == "key") {
-				Engine.key = Enum.Parse<KeyCode>(words[1]);
+		string verb = words.Length > 0 ? words[0] : "";
+		float x, y, seconds;
+		KeyCode key;
+		if ((verb == "click" || verb == "hover") && words.Length == 3 && Number(words[1], out x) && Number(words[2], out y)) {
+			s_mouse = new Vector3(x, y);
+			Frame(verb == "click");
+		} else if (verb == "wait" && words.Length == 2 && Number(words[1], out seconds)) {
+			for (int i = (int)Math.Round(seconds / FRAME); i > 0; i--) {
 				Frame(false);
-				Engine.key = null;
-			} else {
-				Console.WriteLine(USAGE);
 			}
-		} catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) {
+		} else if (verb == "key" && words.Length == 2 && Enum.TryParse(words[1], out key)) {
+			Engine.key = key;
+			Frame(false);
+			Engine.key = null;
+		} else {
 			Console.WriteLine(USAGE);
 		}
 	}
 
-	private static float Number(string word) {
-		return float.Parse(word, CultureInfo.InvariantCulture);
+	private static bool Number(string word, out float value) {
+		return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
 	// The object under the mouse gets OnMouseExit, OnMouseEnter, OnMouseOver and OnMouseDown, as Unity sends them.

@@ -72,6 +72,17 @@ public class Play {
 		Run("wait 1");
 	}
 
+	// Player 1 moves and leaves no free edge of player 2's front direction, so player 2 has to skip.
+	private static void LastEdgeOfPlayer2Direction(GameManager game) {
+		int type = Marker(1, 2).type;
+		LineManager edge = Free(game, Marker(0, 2).type);
+		foreach (LineManager line in Lines(game).Where(l => l.type == type && l != edge)) {
+			line.select(true);
+		}
+		At("click", Marker(0, 2));
+		At("click", edge);
+	}
+
 	[Fact]
 	public void Job1_MenuChoiceLocksTheMenuAndLoadsTheGameThreeSecondsLater() {
 		Menu();
@@ -195,14 +206,8 @@ public class Play {
 	[Fact]
 	public void Job7_WithNoFreeEdgeOfTheFrontDirectionTheQueueMovesOnAfterASecond() {
 		GameManager game = Game(1);
-		int type = Marker(1, 2).type;
-		LineManager edge = Free(game, Marker(0, 2).type);
-		foreach (LineManager line in Lines(game).Where(l => l.type == type && l != edge)) {
-			line.select(true);
-		}
 		SelectLineManager front = Marker(1, 2);
-		At("click", Marker(0, 2));
-		At("click", edge);
+		LastEdgeOfPlayer2Direction(game);
 		Assert.False(game.canSelect);
 		At("click", front);
 		Assert.Equal(GameManager.DEFTYPE, game.actualType);
@@ -361,13 +366,7 @@ public class Play {
 		do {
 			game = Game(1);
 		} while (Marker(0, 1).type != Marker(1, 2).type);
-		int type = Marker(1, 2).type;
-		LineManager edge = Free(game, Marker(0, 2).type);
-		foreach (LineManager line in Lines(game).Where(l => l.type == type && l != edge)) {
-			line.select(true);
-		}
-		At("click", Marker(0, 2));
-		At("click", edge);
+		LastEdgeOfPlayer2Direction(game);
 		Run("wait 1");
 		Assert.Equal(0, game.turn);
 		At("click", Marker(0, 2));
