@@ -198,9 +198,7 @@ public static class Host {
 	}
 
 	private static GameObject With<T>(string name) where T : Component, new() {
-		GameObject holder = new GameObject(name);
-		holder.AddComponent<T>();
-		return holder;
+		return Place(name, 0f, 0f, null).AddComponent<T>().gameObject;
 	}
 
 	private static Sprite[] Sprites(params string[] names) {

@@ -75,7 +75,7 @@ namespace UnityEngine {
 			T component = new T();
 			component.gameObject = this;
 			components.Add(component);
-			if (!Engine.loading) {
+			if (!Engine.loading && component is MonoBehaviour) {
 				Engine.AwakeNew();
 			}
 			return component;
