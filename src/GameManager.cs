@@ -160,7 +160,7 @@ public class GameManager : MonoBehaviour {
 		LineManager actual = ln.gameObject.GetComponent<LineManager>();
 
 		if (actual.posx == x && actual.posy == y && actual.type == _type && actual.type == actualType) {
-			if (selectedLine && selectedLine.id != actual.id && !actual.selected()) {
+			if (selectedLine && selectedLine.id != actual.id && !selectedLine.selected()) {
 				selectedLine.selectVisual(false);
 			}
 			actual.selectVisual(true);

@@ -102,8 +102,8 @@ public class LineManager : MonoBehaviour {
 		if (m_gameManager.enemy != null && m_gameManager.turn == 1) {
 			return;
 		}
-		// A click needs a direction picked first and matching edge orientation.
-		if (m_gameManager.actualType != GameManager.DEFTYPE && m_gameManager.actualType == type) {
+		// A click needs a direction picked first, matching edge orientation and a free edge.
+		if (m_gameManager.actualType != GameManager.DEFTYPE && m_gameManager.actualType == type && !selected()) {
 			select(true);
 			m_gameManager.checkChars();
 			// Against the computer, a human click is always player 1.

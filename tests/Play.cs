@@ -159,9 +159,11 @@ public class Play {
 		SelectLineManager back = Marker(0, 1);
 		LineManager edge = Free(game, front.type);
 		LineManager other = Free(game, 1 - front.type);
+		LineManager taken = Lines(game).Last(l => l.type == front.type);
+		taken.select(true);
 		Assert.Equal("", At("click", edge));
 		At("click", front);
-		Assert.Equal("", At("click", other));
+		Assert.Equal("", At("click", other) + At("click", taken));
 		Assert.False(edge.selected() || other.selected());
 		Assert.Contains("sound: move-p1", At("click", edge));
 		Assert.True(edge.selected());
