@@ -27,7 +27,7 @@ public class EnemyManager : MonoBehaviour {
 			CharManager chr = chs.gameObject.GetComponent<CharManager>();
 			ArrayList arr = chr.checkAvailableLines();
 			if (arr != null) {
-				if (arr != null && arr.Count == 1 && (arr[0] as LineManager).type == m_gameManager.actualType && !(arr[0] as LineManager).selected()) {
+				if (arr.Count == 1 && (arr[0] as LineManager).type == m_gameManager.actualType && !(arr[0] as LineManager).selected()) {
 					(arr[0] as LineManager).select(true);
 					m_gameManager.checkChars();
 					m_gameManager.changeLineEnemy();
