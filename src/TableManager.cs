@@ -71,7 +71,7 @@ public class TableManager : MonoBehaviour {
 				nchr.posx = i;
 				nchr.posy = j;
 				nchr.isDone = false;
-				nchr.score = 10;
+				nchr.score = GameManager.SCORE;
 				nchr.lines = new ArrayList();
 				// The cell at (i, j) uses its top edge (i, j), left edge (i, j), bottom edge (i,
 				// j+1) and right edge (i+1, j).
