@@ -359,13 +359,13 @@ public class GameManager : MonoBehaviour {
 		}
 
 		for (int j = 0; j < lines.Count; j++) {
-			LineManager line2 = (lines[j] as Transform).gameObject.GetComponent<LineManager>();
+			LineManager line = (lines[j] as Transform).gameObject.GetComponent<LineManager>();
 			// Returns as soon as one free edge matches, so the full count is reached only when no
 			// match exists.
-			if (line2.type == type && !line2.selected()) {
+			if (line.type == type && !line.selected()) {
 				return false;
 			}
-			if (line2.selected()) {
+			if (line.selected()) {
 				count++;
 			}
 		}
